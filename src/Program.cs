@@ -31,12 +31,14 @@ namespace UniversalStarter
             for (Int32 i = 0; i <= args.GetUpperBound(0); i++)
             {
                 // Each argument is wrapped in quotes and separated by one space, so arguments with
-                // spaces stay whole; embedded quotes are passed on unescaped.
+                // spaces stay whole; a quote in it becomes \" and the backslashes before a quote or
+                // before the closing quote are doubled, so that it arrives unchanged.
                 if (i > 0)
                     sb.Append(" \"");
                 else
                     sb.Append("\"");
-                sb.Append(args[i]);
+                String arg = System.Text.RegularExpressions.Regex.Replace(args[i], @"(\\*)""", @"$1$1\""");
+                sb.Append(System.Text.RegularExpressions.Regex.Replace(arg, @"(\\+)\z", "$1$1"));
                 sb.Append("\"");
             }
             proc.StartInfo.Arguments = sb.ToString();
