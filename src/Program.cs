@@ -17,9 +17,9 @@ namespace UniversalStarter
         {
             System.String processExeName = Application.ExecutablePath;
             if (System.Environment.Is64BitProcess)
-                processExeName = processExeName.Replace(".exe", "x64.exe");
+                processExeName = System.Text.RegularExpressions.Regex.Replace(processExeName, @"(\.exe)\z", "x64$1", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             else
-                processExeName = processExeName.Replace(".exe", "x86.exe");
+                processExeName = System.Text.RegularExpressions.Regex.Replace(processExeName, @"(\.exe)\z", "x86$1", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
             Process proc = new Process();
             proc.StartInfo.WorkingDirectory = System.Windows.Forms.Application.StartupPath;

@@ -21,6 +21,9 @@ check "launch with arguments" "$got" "$(printf '%s\n' "path: $out/UniversalStart
     'argc: 4' 'arg: [hello world]' 'arg: [say "hi"]' 'arg: [C:\dir\]' 'arg: []' 'rc: 3')"
 got=$(timeout 60 mono "$out/UniversalStarter.exe"; echo "rc: $?")
 check "launch without arguments" "$got" "$(printf '%s\n' "path: $out/UniversalStarter$bits.exe" "cwd: $out" 'argc: 0' 'rc: 0')"
+mkdir my.exe.d && cp "$out"/UniversalStarter*.exe my.exe.d/
+got=$(timeout 60 mono my.exe.d/UniversalStarter.exe; echo "rc: $?")
+check "launch from a folder named *.exe*" "$got" "$(printf '%s\n' "path: $PWD/my.exe.d/UniversalStarter$bits.exe" "cwd: $PWD/my.exe.d" 'argc: 0' 'rc: 0')"
 
 # failed start: with no build next to it, the launcher shows the error in a message box titled
 # UniversalStarter and returns -1.
